@@ -1,0 +1,32 @@
+using Plugin.App.Services;
+using Plugin.Sdk;
+
+namespace Plugin
+{
+    /// <summary>
+    /// Plugin entry point; the base class takes the plugin type and the constants service type as
+    /// generic arguments.
+    /// </summary>
+    [Resto.Front.Api.Attributes.PluginLicenseModuleId(21016318)]
+    public sealed class EntryPoint : EntryPointWpfV8<FrontPlugin, GeneralConstantsService>
+    {
+        /// <summary>
+        /// Нужно ли коннектиться к брокеру сообщений официанта или кухни
+        /// </summary>
+        protected override bool ConnectionWithMq => false;
+
+        protected override Serilog.LoggerConfiguration GetLoggerConfiguration()
+        {
+            return new Serilog.LoggerConfiguration();
+        }
+
+        /// <summary>
+        /// Adds no registrations of its own, so the container gets only what the base class
+        /// registers.
+        /// </summary>
+        public override Autofac.ContainerBuilder PreBuild(Autofac.ContainerBuilder builder, System.Reflection.Assembly assembly)
+        {
+            return base.PreBuild(builder, assembly);
+        }
+    }
+}

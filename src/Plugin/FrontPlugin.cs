@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Autofac;
+using LazyCache;
+using Plugin.Sdk.Interfaces;
+using System.Reactive.Disposables;
+
+namespace Plugin
+{
+    /// <summary>
+    ///     Основной класс плагина
+    /// </summary>
+    public class FrontPlugin : IFrontPlugin
+    {
+        /// <summary>
+        /// Returns an empty dictionary, never null, so callers always get a collection to read.
+        /// </summary>
+        public Dictionary<string, string> GetTags(IComponentContext context)
+        {
+            return new Dictionary<string, string>();
+        }
+        
+        public void Configuration(ContainerBuilder builder)
+        {
+            // Registered as a single instance so every resolve of IAppCache shares one cache.
+            builder.Register(context =>
+            {
+                var service = new CachingService();
+                return service;
+            }).As<IAppCache>().SingleInstance();
+        }
+        
+        /// <summary>
+        /// Метод запуска плагина. Выполняется после построения контейнера.
+        /// В случае вызова метода IBootstrapper.StartPlugin(), не выполняется
+        /// </summary>
+        /// <param name="container">Контейнер</param>
+        /// <param name="subscription">Набор подписок, который очистится при отключении плагина</param>
+        public void Run(IContainer container, CompositeDisposable subscription)
+        {
+        }
+
+        /// <summary>
+        /// Метод останова плагина
+        /// </summary>
+        /// <param name="container">Контейнер</param>
+        public void Stop(IContainer container)
+        {
+            
+        }
+    }
+}
