@@ -35,6 +35,9 @@ namespace Plugin.App.EventHandlers
             _operationService = operationService;
             _credentials = credentials;
             _logger = logger;
+
+            // The registration ends when this handler is disposed.
+            _subscription = _notificationService.RegisterOrderScreenBarcodeHandler(OnBarcodeScanned);
         }
 
         /// <summary>
@@ -77,7 +80,6 @@ namespace Plugin.App.EventHandlers
 
         public void Dispose()
         {
-            // The null check is needed because the constructor never assigns _subscription.
             _subscription?.Dispose();
             GC.SuppressFinalize(this);
         }

@@ -1,3 +1,4 @@
+using Plugin.App.Extensions;
 using Plugin.App.Services;
 using Plugin.Sdk;
 
@@ -21,12 +22,12 @@ namespace Plugin
         }
 
         /// <summary>
-        /// Adds no registrations of its own, so the container gets only what the base class
-        /// registers.
+        /// Adds the payment processors after the base class's registrations; their registrations
+        /// with the front go into the plugin's subscription set.
         /// </summary>
         public override Autofac.ContainerBuilder PreBuild(Autofac.ContainerBuilder builder, System.Reflection.Assembly assembly)
         {
-            return base.PreBuild(builder, assembly);
+            return base.PreBuild(builder, assembly).AddAndRegisterTestPaymentProcessor(assembly, Subscription);
         }
     }
 }

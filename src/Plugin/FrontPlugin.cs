@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Autofac;
 using LazyCache;
+using Plugin.App.Interfaces;
 using Plugin.Sdk.Interfaces;
 using System.Reactive.Disposables;
 
@@ -37,6 +38,11 @@ namespace Plugin
         /// <param name="subscription">Набор подписок, который очистится при отключении плагина</param>
         public void Run(IContainer container, CompositeDisposable subscription)
         {
+            var viewService = container.Resolve<IViewService>();
+            var operations = Resto.Front.Api.PluginContext.Operations;
+            subscription.Add(operations.AddButtonToPluginsMenu("Keyboard test", x => viewService.ShowKeyboardTestWindow(x.vm)));
+            subscription.Add(operations.AddButtonToPluginsMenu("Product picture", x => viewService.ShowProductPicWindow(x.vm)));
+            subscription.Add(operations.AddButtonToPluginsMenu("Custom scan", x => viewService.ShowScanWindow(x.vm)));
         }
 
         /// <summary>

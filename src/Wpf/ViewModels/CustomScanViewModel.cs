@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Plugin.Sdk.Wpf.Interfaces;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api.UI;
 using Serilog;
 using Splat;
@@ -20,7 +20,7 @@ namespace Plugin.App.Wpf.ViewModels
     /// Routable screen that logs every barcode the notify service reports. The load and save
     /// commands finish without doing any work.
     /// </summary>
-    public class CustomScanViewModel : ReactiveObject, IRoutableViewModel
+    public partial class CustomScanViewModel : ReactiveObject, IRoutableViewModel
 	{
 		private readonly CompositeDisposable _disposables;
 		private readonly ILogger _logger;
@@ -64,7 +64,7 @@ namespace Plugin.App.Wpf.ViewModels
 		}
 
         [Reactive]
-        public string Input { get; set; }
+        public partial string Input { get; set; }
 
 		public Dispatcher Dispatcher => (HostScreen as AppRouterScreen).View.Dispatcher;
 

@@ -10,7 +10,7 @@ using Plugin.Sdk.Wpf.Extensions;
 using Plugin.Sdk.Wpf.Interfaces;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api.UI;
 using Serilog;
 using Splat;
@@ -18,7 +18,7 @@ using System.Windows.Threading;
 
 namespace Plugin.App.Wpf.ViewModels
 {
-    public class KeyboardTestViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+    public partial class KeyboardTestViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
     {
         private readonly CompositeDisposable _disposables;
         private readonly ILogger _logger;
@@ -60,19 +60,19 @@ namespace Plugin.App.Wpf.ViewModels
             };
         }
 
-        [Reactive] public string IikoInput1 { get; set; }
-        [Reactive] public string IikoInputPassword { get; set; }
-        [Reactive] public string IikoInputLimited { get; set; }
-        [Reactive] public string IikoInputPincode { get; set; }
-        [Reactive] public string IikoInputDate { get; set; }
-        [Reactive] public string IikoInputPhoneNumber { get; set; }
-        [Reactive] public string Input { get; set; }
-        [Reactive] public string Password { get; set; }
-        [Reactive] public string Limited { get; set; }
-        [Reactive] public string Pincode { get; set; }
-        [Reactive] public string Date { get; set; }
-        [Reactive] public string PhoneNumber { get; set; }
-        [Reactive] public bool DarkMode { get; set; }
+        [Reactive] public partial string IikoInput1 { get; set; }
+        [Reactive] public partial string IikoInputPassword { get; set; }
+        [Reactive] public partial string IikoInputLimited { get; set; }
+        [Reactive] public partial string IikoInputPincode { get; set; }
+        [Reactive] public partial string IikoInputDate { get; set; }
+        [Reactive] public partial string IikoInputPhoneNumber { get; set; }
+        [Reactive] public partial string Input { get; set; }
+        [Reactive] public partial string Password { get; set; }
+        [Reactive] public partial string Limited { get; set; }
+        [Reactive] public partial string Pincode { get; set; }
+        [Reactive] public partial string Date { get; set; }
+        [Reactive] public partial string PhoneNumber { get; set; }
+        [Reactive] public partial bool DarkMode { get; set; }
         /// <summary>
         /// Requires the host screen to be an AppRouterScreen; any other host gives a null reference
         /// here.

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Plugin.Sdk.Wpf.Interfaces;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api;
 using Resto.Front.Api.UI;
 using Serilog;
@@ -17,7 +17,7 @@ using System.Windows.Threading;
 
 namespace Plugin.App.Wpf.ViewModels
 {
-    public class ProductPicViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+    public partial class ProductPicViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
     {
         private readonly CompositeDisposable _disposables;
         private readonly ILogger _logger;
@@ -65,10 +65,10 @@ namespace Plugin.App.Wpf.ViewModels
         public IScreen HostScreen { get; }
         public IViewManager ViewManager { get; }
 
-        [Reactive] public string ProdGroupName { get; set; }
-        [Reactive] public string ProdName { get; set; }
-        [Reactive] public string ProdGroupImage { get; set; }
-        [Reactive] public string ProdImage { get; set; }
+        [Reactive] public partial string ProdGroupName { get; set; }
+        [Reactive] public partial string ProdName { get; set; }
+        [Reactive] public partial string ProdGroupImage { get; set; }
+        [Reactive] public partial string ProdImage { get; set; }
 
         public ReactiveCommand<Unit, Unit> LoadConfigCommand { get; }
         public ReactiveCommand<Unit, Unit> SaveConfigCommand { get; }

@@ -7,6 +7,7 @@ using Plugin.App.Wpf.ViewModels;
 using Plugin.Sdk.Wpf.Converters;
 using Plugin.Sdk.Wpf.Services;
 using ReactiveUI;
+using Splat;
 
 namespace Plugin.App.Wpf.Views
 {
