@@ -14,13 +14,11 @@ namespace Plugin.Tests
 
         public FrontRun(params string[] script)
         {
-            Directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Front = new StandInFront(new StringReader(string.Join("\n", script)), _output, Directory);
+            var configsDirectory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Front = new StandInFront(new StringReader(string.Join("\n", script)), _output, configsDirectory);
             Front.Run();
-            Log = File.ReadAllText(Path.Combine(Directory, "logs", "iiko-sdk-v8.log")).Replace("\r\n", "\n");
+            Log = File.ReadAllText(Path.Combine(configsDirectory, "logs", "iiko-sdk-v8.log")).Replace("\r\n", "\n");
         }
-
-        public string Directory { get; }
 
         public StandInFront Front { get; }
 

@@ -48,7 +48,7 @@ namespace Plugin.Sdk
             _plugin.Configuration(builder);
             _container = builder.Build();
 
-            // The views look the theme up in Splat's locator; it is built when the first one asks.
+            // The views look the theme up in Splat's locator; each gets it as the saved settings pick it.
             Splat.Locator.CurrentMutable.Register(() => _container.Resolve<ResourceService>(), typeof(ResourceService));
             foreach (var type in assembly.GetTypes().Where(type => type.IsDefined(typeof(PrecreationAttribute))))
             {
@@ -77,7 +77,7 @@ namespace Plugin.Sdk
             builder.RegisterAssemblyTypes(assembly).Where(type => type.IsDefined(typeof(PrecreationAttribute)))
                 .AsSelf().AsImplementedInterfaces().SingleInstance();
             builder.RegisterAssemblyTypes(assembly).AsClosedTypesOf(typeof(ConfigurationService<>));
-            builder.RegisterAssemblyTypes(assembly).AssignableTo<ResourceService>().As<ResourceService>().SingleInstance();
+            builder.RegisterAssemblyTypes(assembly).AssignableTo<ResourceService>().As<ResourceService>();
             return builder;
         }
 

@@ -2,6 +2,7 @@
 // only the types and members that the plug-in and the SDK stand-in call.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Device.Results;
 using Resto.Front.Api.Data.Device.Tasks;
@@ -147,7 +148,7 @@ namespace Resto.Front.Api.Extensions
         /// <summary>Returns the chosen item, or default when the chooser is closed.</summary>
         public static T ShowChooserPopup<T>(this IViewManager viewManager, string title, IReadOnlyList<T> items, Func<T, string> textSelector)
         {
-            var index = viewManager.ShowChooserPopup(title, System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(items, textSelector)));
+            var index = viewManager.ShowChooserPopup(title, items.Select(textSelector).ToList());
             return index < 0 ? default : items[index];
         }
     }
