@@ -11,7 +11,7 @@ namespace Plugin.Tests
     {
         private static readonly string[] Order =
         {
-            "item Soup 1 30", "item Tea 2 20", "compound 1 Pizza 10 Cheese 5",
+            "item Soup 1 30", "item Tea 2 20", "compound 1 Pizza 10 Cheese 5", "compound 1 Pie 12",
             "discount Flex 0 1 1 1", "discount Deleted 1 1 1 1", "discount Inactive 0 0 1 1", "discount Whole 0 1 0 1", "discount Fixed 0 1 1 0"
         };
 
@@ -53,20 +53,20 @@ namespace Plugin.Tests
         }
 
         [Fact]
-        public void Entering_zero_ends_the_picks()
+        public void An_amount_that_does_not_parse_drops_its_pick_and_entering_zero_ends_the_picks()
         {
-            var run = PayOrder("1", "2", "20", "1", "0");
+            var run = PayOrder("1", "1", "thirty", "2", "20", "1", "0");
 
             Assert.Contains("discount Flex: 20\n  item 2: 20\nplug-in stopped", run.Output);
         }
 
         [Fact]
-        public void A_compound_items_prefilled_sum_is_that_of_both_components()
+        public void A_compound_items_prefilled_sum_is_that_of_both_components_or_of_its_only_one()
         {
-            var run = PayOrder("1", "3", "", "");
+            var run = PayOrder("1", "3", "", "4", "", "");
 
             Assert.Contains("[Выбирай сумму] 15\n", run.Output);
-            Assert.Contains("discount Flex: 15\n  item 3: 15\n", run.Output);
+            Assert.Contains("discount Flex: 27\n  item 3: 15\n  item 4: 12\n", run.Output);
         }
 
         [Fact]

@@ -110,14 +110,19 @@ namespace Plugin.App.EventHandlers
                 var resultSum = GetResultSum(item);
                 
                 arg.viewManager.ShowOkPopup("СКИДОЧКИ!!!", "Скидка на позицию будет");
-                // The keyboard is prefilled with the item's current result sum. Input that does
-                // not parse as a decimal throws out of this handler.
-                var result = decimal.Parse(
-                    arg.viewManager.ShowKeyboard("Выбирай сумму", resultSum.ToString()));
+                // The keyboard is prefilled with the item's current result sum. A closed keyboard or
+                // input that does not parse as a decimal drops this pick.
+                if (!decimal.TryParse(
+                    arg.viewManager.ShowKeyboard("Выбирай сумму", resultSum.ToString()), out var result))
+                    continue;
                 if (result == decimal.Zero)
                     break;
                 list.Add((item.Id, result));
             }
+
+            // Without picks no discount is added.
+            if (list.Count == 0)
+                return;
 
             // The order is fetched again because the snapshot from the event can be stale after
             // edits. For example, picks of 30 and 20 add a flexible discount of 50, which is then
@@ -126,14 +131,14 @@ namespace Plugin.App.EventHandlers
             arg.service.AddFlexibleSumDiscount(list.Sum(item => item.Item2), type, order, _credentials);
 
             // The order is fetched again after the discount is added, so the selective split sees
-            // its new state. This also runs when the list is empty, which applies a zero total.
+            // its new state.
             order = _operationService.GetOrderById(arg.order.Id);
             arg.service.ChangeSelectiveDiscount(list, order, type, _credentials);
         }
 
         /// <summary>
-        /// For a compound item, returns the sum of both components. Item kinds not matched here
-        /// give zero.
+        /// For a compound item, returns the sum of its components; an ordinary one has no second.
+        /// Item kinds not matched here give zero.
         /// </summary>
         private decimal GetResultSum(IOrderRootItem item)
         {
@@ -144,7 +149,7 @@ namespace Plugin.App.EventHandlers
 
             if (item is IOrderCompoundItem compoundItem)
             {
-                return compoundItem.PrimaryComponent.ResultSum + compoundItem.SecondaryComponent.ResultSum;
+                return compoundItem.PrimaryComponent.ResultSum + (compoundItem.SecondaryComponent?.ResultSum ?? decimal.Zero);
             }
 
             if (item is IOrderServiceItem serviceItem)

@@ -94,9 +94,9 @@ namespace Front
                 case "item": // item NAME AMOUNT SUM
                     Order.Items.Add(new ProductItem(AddProduct(words[1], false), Number(2), Number(3)));
                     break;
-                case "compound": // compound AMOUNT NAME SUM NAME SUM
+                case "compound": // compound AMOUNT NAME SUM [NAME SUM], the second component only for a split item
                     Order.Items.Add(new CompoundItem(Number(1), new Component(AddProduct(words[2], false), Number(3)),
-                        new Component(AddProduct(words[4], false), Number(5))));
+                        words.Length > 4 ? new Component(AddProduct(words[4], false), Number(5)) : null));
                     break;
                 case "service": // service NAME SUM
                     Order.Items.Add(new ServiceItem(new CatalogueEntry(words[1], false), Number(2)));
@@ -193,7 +193,7 @@ namespace Front
         private static decimal ItemSum(IOrderRootItem item) => item switch
         {
             IOrderProductItem product => product.ResultSum,
-            IOrderCompoundItem compound => compound.PrimaryComponent.ResultSum + compound.SecondaryComponent.ResultSum,
+            IOrderCompoundItem compound => compound.PrimaryComponent.ResultSum + (compound.SecondaryComponent?.ResultSum ?? 0),
             IOrderServiceItem service => service.ResultSum,
             _ => 0
         };

@@ -50,7 +50,7 @@ namespace Plugin.App.Wpf.Views
 				// executing.
 				this.BindCommand(ViewModel, ViewModel => ViewModel.SaveConfigCommand, View => View.ContinueButton).DisposeWith(disposable);
 				this.WhenAnyObservable(x => x.ViewModel.SaveConfigCommand.IsExecuting)
-					.BindTo(this, x => x.Visibility, new TrueToHiddenConverter()).DisposeWith(disposable);
+					.BindTo(this, x => x.Visibility, null, new TrueToHiddenConverter()).DisposeWith(disposable);
 
 				this.BindCommand(ViewModel, viewModel => viewModel.CloseCommand, view => view.CloseButton).DisposeWith(disposable);
             });
