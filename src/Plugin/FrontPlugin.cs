@@ -23,11 +23,7 @@ namespace Plugin
         public void Configuration(ContainerBuilder builder)
         {
             // Registered as a single instance so every resolve of IAppCache shares one cache.
-            builder.Register(context =>
-            {
-                var service = new CachingService();
-                return service;
-            }).As<IAppCache>().SingleInstance();
+            builder.Register(context => new CachingService()).As<IAppCache>().SingleInstance();
         }
         
         /// <summary>
