@@ -44,8 +44,7 @@ namespace Plugin.App.EventHandlers
             {
                 _notificationService.NavigatingToPaymentScreen.Subscribe(OnNavigatingToPaymentScreen),
                 _notificationService.ScreenChanged
-                    .Where(item => item is IOrderEditScreen)
-                    .Select(item => item as IOrderEditScreen)
+                    .OfType<IOrderEditScreen>()
                     .Subscribe(OnOpenOrderEditScreen)
             };
         }
@@ -62,7 +61,7 @@ namespace Plugin.App.EventHandlers
         {
             // Only discount types that are live, active, selectively applicable and driven by a
             // flexible sum can be split per item.
-            var items = _operationService.GetDiscountTypes()
+            var discountTypes = _operationService.GetDiscountTypes()
                 .Where(item => !item.Deleted
                                && item.IsActive
                                && item.CanApplySelectively
@@ -73,7 +72,7 @@ namespace Plugin.App.EventHandlers
             
             arg.viewManager.ShowOkPopup("СКИДОЧКИ!!!", "Вибери скидочный тип");
             var type = arg.viewManager.ShowChooserPopup("Скидочные типы",
-                items,
+                discountTypes,
                 item => item.Name);
 
             // Closing the type chooser cancels the whole flow before anything is applied.
